@@ -100,13 +100,13 @@ namespace BRAROZA.TSPluginInstaller
 
       // Fallback keeps only the leading number: "2021 SP3" fails TryParse and gives 2021.0; if
       // even that fails the result is 0.0.
-      var split = versionTxt.Split('.');
+      var split = versionTxt.Split('.', ' ');
       int firstVersionNumber = 0;
       if (int.TryParse(split[0], out firstVersionNumber))
       {
         version = new Version(firstVersionNumber, 0);
       }
-      return version;
+      return version ?? new Version();
     }
   }
 }

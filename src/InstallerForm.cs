@@ -31,7 +31,7 @@ namespace BRAROZA.TSPluginInstaller
 			var buttons = new Panel { Dock = DockStyle.Bottom, Height = 30 };
 			buttons.Controls.AddRange(new Control[] { BackButton, NextButton, cancelButton });
 			Controls.AddRange(new Control[] { pagePanel, titleLabel, buttons });
-			Pages = new List<PageBase> { new PicturePage(false), new LicensePage(), new TeklaPage(), new InstallPage(), new PicturePage(true) };
+			Pages = new List<PageBase> { new PicturePage(false), new LicensePage(), new SignInPage(), new ClientPage(), new TeklaPage(), new InstallPage(), new PicturePage(true) };
 			foreach (var page in Pages)
 			{
 				page.Shared = Shared;

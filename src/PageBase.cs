@@ -57,6 +57,17 @@ namespace BRAROZA.TSPluginInstaller
 			Set_NextButton_Enable(true);
 		}
 
+		/// <summary>
+		/// Adds a label and a text box under it to a panel of the page.
+		/// </summary>
+		protected static TextBox AddField(Control panel, string label)
+		{
+			var box = new TextBox { Width = 300 };
+			panel.Controls.Add(new Label { Text = label, AutoSize = true });
+			panel.Controls.Add(box);
+			return box;
+		}
+
 		internal Task ActivateAsync()
 		{
 			// Activate runs on a thread-pool thread, so overrides must not touch controls

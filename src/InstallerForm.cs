@@ -50,11 +50,15 @@ namespace BRAROZA.TSPluginInstaller
 		{
 			if (Current + step == Pages.Count)
 			{
-				// Mono's shell execute hands no address on, so there xdg-open is asked directly.
-				if (Shared.Config.OpenThankYouPageUrl && Environment.OSVersion.Platform == PlatformID.Unix)
-					Process.Start("xdg-open", Shared.Config.ThankYouPageUri.ToString());
-				else if (Shared.Config.OpenThankYouPageUrl)
-					Process.Start(Shared.Config.ThankYouPageUri.ToString());
+				if (Shared.Config.OpenThankYouPageUrl)
+				{
+					var address = Shared.Config.ThankYouPageUri.ToString();
+					// Mono's shell execute hands no address on, so there xdg-open is asked directly.
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						Process.Start("xdg-open", address);
+					else
+						Process.Start(address);
+				}
 				Close();
 				return;
 			}

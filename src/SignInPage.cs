@@ -67,32 +67,34 @@ namespace BRAROZA.TSPluginInstaller
 
 		void SendCode()
 		{
-			if (email.Text.Trim() == "")
+			var address = email.Text.Trim();
+			if (address == "")
 			{
 				Say("Type your e-mail.", true);
 				return;
 			}
-			var result = Shared.verificationServer.RegisterOrLoginAndSendCode(email.Text.Trim());
+			var result = Shared.verificationServer.RegisterOrLoginAndSendCode(address);
 			Shared.NewUser = result.NewUser;
-			Say(result.Success ? "A code was sent to " + email.Text.Trim() + "." : "The code could not be sent; try again.", true);
+			Say(result.Success ? "A code was sent to " + address + "." : "The code could not be sent; try again.", true);
 		}
 
 		void Login()
 		{
-			if (email.Text.Trim() == "" || code.Text.Trim() == "")
+			var address = email.Text.Trim();
+			if (address == "" || code.Text.Trim() == "")
 			{
 				Say("Type your e-mail and the code.", true);
 				return;
 			}
-			var result = Shared.verificationServer.TryToLogin(email.Text.Trim(), code.Text.Trim());
+			var result = Shared.verificationServer.TryToLogin(address, code.Text.Trim());
 			if (!result.Success)
 			{
 				Say("The code is wrong; try again.", true);
 				return;
 			}
 			Shared.Token = result.Content;
-			new Vault(Shared.Config.CredentialApplicationName).TryToStoreToken(email.Text.Trim(), Shared.Token);
-			Say("Signed in as " + email.Text.Trim() + ".", false);
+			new Vault(Shared.Config.CredentialApplicationName).TryToStoreToken(address, Shared.Token);
+			Say("Signed in as " + address + ".", false);
 			nextButton.Enabled = true;
 		}
 	}

@@ -42,10 +42,8 @@ namespace BRAROZA.TSPluginInstaller
         if (resourceName.EndsWith(Name, StringComparison.InvariantCulture))
         {
           ResourceName = resourceName;
-          using (var resourceStream = GetStream())
-          {
-            Image = System.Drawing.Image.FromStream(resourceStream);
-          }
+          // The image reads from its stream for as long as it lives, so the stream stays open.
+          Image = System.Drawing.Image.FromStream(GetStream());
           return true;
         }
       }

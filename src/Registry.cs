@@ -25,29 +25,29 @@ namespace BRAROZA.TSPluginInstaller
 			var teklaPathes = new List<string>();
 			// The 32-bit and 64-bit registry views are read separately, so a version present in
 			// both views appears twice.
-			var hklm = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32);
-			var hklm_soft = hklm.OpenSubKey(baseRegistryKey);
+			using var hklm = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32);
+			using var hklm_soft = hklm.OpenSubKey(baseRegistryKey);
 
 			if (hklm_soft != null){
 				foreach (var teklaVersion in hklm_soft.GetSubKeyNames())
 				{
 					var teklaVersionKey = Path.Combine(baseRegistryKey, teklaVersion);
-					var setup = hklm.OpenSubKey(Path.Combine(teklaVersionKey, "setup"));
+					using var setup = hklm.OpenSubKey(Path.Combine(teklaVersionKey, "setup"));
 					// A version counts as installed only if its "setup" subkey holds a string
 					// "Version" value; other subkeys are ignored.
 					if (setup != null && setup.GetValue("Version") is string version) teklaPathes.Add(teklaVersionKey);
 				}
 			}
 
-			var hklm64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-			var hklm_64soft = hklm64.OpenSubKey(baseRegistryKey);
+			using var hklm64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+			using var hklm_64soft = hklm64.OpenSubKey(baseRegistryKey);
 
 			if (hklm_64soft != null)
 			{
 				foreach (var teklaVersion in hklm_64soft.GetSubKeyNames())
 				{
 					var tmp = Path.Combine(baseRegistryKey, teklaVersion);
-					var setup = hklm64.OpenSubKey(Path.Combine(tmp, "setup"));
+					using var setup = hklm64.OpenSubKey(Path.Combine(tmp, "setup"));
 					if (setup != null && setup.GetValue("Version") is string version) teklaPathes.Add(tmp);
 				}
 			}
@@ -60,23 +60,23 @@ namespace BRAROZA.TSPluginInstaller
 			var hklm = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32);
 			// If the path exists in the 32-bit view, that view's value is returned even when
 			// empty, and the 64-bit view is not checked.
-			hklm = hklm.OpenSubKey(registryPath);
-			if (hklm != null)
-			{
-				return hklm.GetValue(valueName) as string ?? string.Empty;
-			}
+			using (hklm = hklm.OpenSubKey(registryPath))
+				if (hklm != null)
+				{
+					return hklm.GetValue(valueName) as string ?? string.Empty;
+				}
 
 			var hklm64 = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-			hklm64 = hklm64.OpenSubKey(registryPath);
 			// No null check here: a path missing from both views throws.
-			return hklm64.GetValue(valueName) as string ?? string.Empty;
+			using (hklm64 = hklm64.OpenSubKey(registryPath))
+				return hklm64.GetValue(valueName) as string ?? string.Empty;
 		}
 
 		string HKLM_GetString(string path, string key)
 		{
 			try
 			{
-				RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path);
+				using RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path);
 				if (rk == null) return "";
 				// The cast throws for a non-string value, and the catch then returns an empty
 				// string.

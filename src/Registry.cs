@@ -35,7 +35,7 @@ namespace BRAROZA.TSPluginInstaller
 					using var setup = hklm.OpenSubKey(Path.Combine(teklaVersionKey, "setup"));
 					// A version counts as installed only if its "setup" subkey holds a string
 					// "Version" value; other subkeys are ignored.
-					if (setup != null && setup.GetValue("Version") is string version) teklaPathes.Add(teklaVersionKey);
+					if (setup != null && setup.GetValue("Version") is string) teklaPathes.Add(teklaVersionKey);
 				}
 			}
 
@@ -46,9 +46,9 @@ namespace BRAROZA.TSPluginInstaller
 			{
 				foreach (var teklaVersion in hklm_64soft.GetSubKeyNames())
 				{
-					var tmp = Path.Combine(baseRegistryKey, teklaVersion);
-					using var setup = hklm64.OpenSubKey(Path.Combine(tmp, "setup"));
-					if (setup != null && setup.GetValue("Version") is string version) teklaPathes.Add(tmp);
+					var teklaVersionKey = Path.Combine(baseRegistryKey, teklaVersion);
+					using var setup = hklm64.OpenSubKey(Path.Combine(teklaVersionKey, "setup"));
+					if (setup != null && setup.GetValue("Version") is string) teklaPathes.Add(teklaVersionKey);
 				}
 			}
 

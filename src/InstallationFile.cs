@@ -45,9 +45,8 @@ namespace BRAROZA.TSPluginInstaller {
         private bool GetFromResources() {
             // Resources are read from the started executable, not the assembly declaring this
             // class.
-            Assembly _assembly = Assembly.GetEntryAssembly();
-            assembly = _assembly;
-            foreach(string resource in _assembly.GetManifestResourceNames()) {
+            assembly = Assembly.GetEntryAssembly();
+            foreach(string resource in assembly.GetManifestResourceNames()) {
                 // Manifest names carry a namespace prefix, so a suffix match is used. The first
                 // resource ending in Name wins.
                 if(resource.EndsWith(Name, StringComparison.InvariantCulture)) {

@@ -20,8 +20,7 @@ namespace CredentialManagement
             // them.
             fixed (char* pChar = plainString)
             {
-                char* pc = pChar;
-                SecureString secure = new SecureString(pc, plainString.Length);
+                SecureString secure = new SecureString(pChar, plainString.Length);
                 secure.MakeReadOnly();
                 return secure;
             }

@@ -19,12 +19,12 @@ namespace BRAROZA.TSPluginInstaller
       {
       }
 
-      public ServerResult(bool oK, bool value)
+      public ServerResult(bool serverAvaiable, bool success)
       {
         // ServerAvaiable means a response arrived at all; Success means the status code was
         // accepted.
-        ServerAvaiable = oK;
-        Success = value;
+        ServerAvaiable = serverAvaiable;
+        Success = success;
       }
 
       public bool ServerAvaiable { get; set; }
